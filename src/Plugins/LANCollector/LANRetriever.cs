@@ -134,7 +134,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
                 Name = name,
                 MACAddress = macAddress
             };
-            item.Capability.Add(capability);
+            item.Capability.AddRange(capability);
             return item;
         }
         catch (Exception e)
