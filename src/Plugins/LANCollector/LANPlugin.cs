@@ -13,7 +13,7 @@ using Torritix.TechHub.Sdk.Common.Utilities.Logging;
 
 namespace Torritix.TechHub.Plugins;
 
-[DtpPlugin("{101a51fa-9423-403e-aa09-c35030ed10ac}", "LAN Collector Plugin", "Collect the information of Local Area Network(LAN) ")]
+[DtpPlugin(Id, Name, Description)]
 public class LANPlugin : BaseCollectorPlugin
 {
     private const string Id="{101a51fa-9423-403e-aa09-c35030ed10ac}";
