@@ -22,7 +22,7 @@ public interface ILANRetriever
 public class LANRetriever : DebugExProperty, ILANRetriever
 {
     private readonly IDtpLog _log;
-    private readonly Dictionary<string, LANStaticData> _stationaryLans = new Dictionary<string, LANStaticData>();
+    private readonly Dictionary<string, LANStaticData> _staticDataCache = new Dictionary<string, LANStaticData>();
     
 
     public LANRetriever(IDtpLog log) : base(log)
@@ -32,58 +32,58 @@ public class LANRetriever : DebugExProperty, ILANRetriever
     public List<LANDataItem> GetLANData(PowerStatus currentPowerStatus, bool getDynamicData)
     {
         //Get Ethernet(LAN) namespace class device list
-        List<ManagementObject> enetDevObjList = QueryLANModule("MSFT_NetAdapter");
+        List<ManagementObject> netAdapterObjList = QueryLANModule("MSFT_NetAdapter");
 
-        NetworkInterface[] interAry = NetworkInterface.GetAllNetworkInterfaces();
-        if (interAry == null || interAry.Length == 0
-            || enetDevObjList == null || enetDevObjList.Count == 0)
+        NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
+        if (networkInterfaces == null || networkInterfaces.Length == 0
+            || netAdapterObjList == null || netAdapterObjList.Count == 0)
         {
             return null;
         }
         var interfaceInformationMap = new Dictionary<string, NetworkInterface>();
-        interAry.ForEach((intf) => { interfaceInformationMap.Add(intf.Description, intf); });
+        networkInterfaces.ForEach((intf) => { interfaceInformationMap.Add(intf.Description, intf); });
         
-        var outputLANData = new List<LANDataItem>(enetDevObjList.Count);
+        var outputLANData = new List<LANDataItem>(netAdapterObjList.Count);
             
-        foreach (ManagementObject pnpEntityObj in enetDevObjList)
+        foreach (ManagementObject netAdapterObj in netAdapterObjList)
         {
-            string curLanComIdExMessage = "N/A";
+            string componentId = "N/A";
             string pnpDeviceId;
 
             try
             {
                 //Query current lan Component ID data
-                curLanComIdExMessage = pnpEntityObj.GetValueOrDefault<string>("ComponentID");
-                if (string.IsNullOrEmpty(curLanComIdExMessage))
+                componentId = netAdapterObj.GetValueOrDefault<string>("ComponentID");
+                if (string.IsNullOrEmpty(componentId))
                 {
                     throw new DtpException("invalid ComponentID");
                 }
 
-                pnpDeviceId = pnpEntityObj.GetValueOrDefault<string>("PnPDeviceID");
+                pnpDeviceId = netAdapterObj.GetValueOrDefault<string>("PnPDeviceID");
             }
             catch (Exception e)
             {
                 // Log this LAN error, and then skip this LAN
                 _log.Error(LANPlugin.ErrorMessage)
-                    .Debug($"{nameof(GetLANData)}: Fail to get this {curLanComIdExMessage} info: {e}");
+                    .Debug($"{nameof(GetLANData)}: Fail to get this {componentId} info: {e}");
                 continue;
             }
 
             //if not cached yet
-            if (!_stationaryLans.TryGetValue(pnpDeviceId, out LANStaticData item))
+            if (!_staticDataCache.TryGetValue(pnpDeviceId, out LANStaticData item))
             {
-                item = GetStaticData(curLanComIdExMessage, pnpEntityObj);
+                item = GetStaticData(componentId, netAdapterObj);
                 
                 //If item is null, skip to next iteration
                 if (item == null)
                 {
                     _log.Error(LANPlugin.ErrorMessage)
-                        .Debug($"{nameof(GetLANData)}: Fail to get this {curLanComIdExMessage} info, skip to next.");
+                        .Debug($"{nameof(GetLANData)}: Fail to get this {componentId} info, skip to next.");
                     continue; 
                 }
 
                 item.DeviceInstanceId = pnpDeviceId;
-                _stationaryLans.Add(pnpDeviceId, item);
+                _staticDataCache.Add(pnpDeviceId, item);
             }
                 
             LANDynamicData lanDynamicData = null;
@@ -91,11 +91,11 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             {
                 NetworkInterface adapter = null;
                 interfaceInformationMap.TryGetValue(item.Name, out adapter);
-                if (adapter == null || (lanDynamicData = GetDynamicData(adapter, pnpEntityObj, currentPowerStatus)) == null)
+                if (adapter == null || (lanDynamicData = GetDynamicData(adapter, netAdapterObj, currentPowerStatus)) == null)
                 {
                     // Log this LAN error, and then skip this LAN
                     _log.Error(LANPlugin.ErrorMessage)
-                        .Debug($"{nameof(GetLANData)}: Fail to get this {curLanComIdExMessage} info, skip to next.");
+                        .Debug($"{nameof(GetLANData)}: Fail to get this {componentId} info, skip to next.");
                     continue;
                 }
             }
@@ -114,12 +114,12 @@ public class LANRetriever : DebugExProperty, ILANRetriever
         return outputLANData;
     }
 
-    private LANStaticData GetStaticData(string componentId, ManagementObject pnpEntityObj)
+    private LANStaticData GetStaticData(string componentId, ManagementObject netAdapterObj)
     {
         try
         {
-            var name = pnpEntityObj.GetValueOrDefault<string>("InterfaceDescription");
-            var macAddress = pnpEntityObj.GetValueOrDefault<string>("PermanentAddress");
+            var name = netAdapterObj.GetValueOrDefault<string>("InterfaceDescription");
+            var macAddress = netAdapterObj.GetValueOrDefault<string>("PermanentAddress");
             var capability = new List<string> { "Ethernet", "Network Card" };
             
             if (componentId.ToLower().Contains("pci"))
@@ -146,7 +146,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
         }
     }
 
-    private LANDynamicData GetDynamicData(NetworkInterface intf, ManagementObject pnpEntityObj, PowerStatus currentPowerStatus)
+    private LANDynamicData GetDynamicData(NetworkInterface intf, ManagementObject netAdapterObj, PowerStatus currentPowerStatus)
     {
         try
         {
@@ -154,11 +154,11 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             long linkSpeedMbps = 0;
             bool status = false;
             //Get current LAN data
-            if (pnpEntityObj.GetValueOrDefault<int>("MediaConnectState",0) == (int)ConnectStatus.Connected)
+            if (netAdapterObj.GetValueOrDefault<int>("MediaConnectState",0) == (int)ConnectStatus.Connected)
             {
                 dataTotalBytes = GetTotalDataBytes(intf);
                 status = true;
-                linkSpeedMbps = pnpEntityObj.GetValueOrDefault<long>("Speed", 0) / 1000000;
+                linkSpeedMbps = netAdapterObj.GetValueOrDefault<long>("Speed", 0) / 1000000;
             }
                 
             return new LANDynamicData()
