@@ -48,7 +48,7 @@ public class LANPlugin : BaseCollectorPlugin
             
         var items = (from lanData in lanDatas 
             where lanData.ItemId == itemId
-            select new CollectionDatatypeItem<LANStaticData>(lanData.StaticData, lanData.ItemId, lanData.CollectionTime)).ToList() ?? [];
+            select new CollectionDatatypeItem<LANStaticData>(lanData.StaticData, lanData.ItemId, lanData.CollectionTime)).ToList();
         if (!items.Any())
         {
             throw new ArgumentOutOfRangeException(nameof(itemId), $"This itemId {itemId} does not exist");
@@ -73,7 +73,7 @@ public class LANPlugin : BaseCollectorPlugin
             
         var items = (from lanData in lanDatas 
             where lanData.ItemId == itemId
-            select new CollectionDatatypeItem<LANDynamicData>(lanData.DynamicData, lanData.ItemId, lanData.CollectionTime)).ToList() ?? [];
+            select new CollectionDatatypeItem<LANDynamicData>(lanData.DynamicData, lanData.ItemId, lanData.CollectionTime)).ToList();
         if (!items.Any())
         {
             throw new ArgumentOutOfRangeException(nameof(itemId), $"This itemId {itemId} does not exist");

@@ -89,8 +89,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             LANDynamicData lanDynamicData = null;
             if (getDynamicData)
             {
-                NetworkInterface adapter = null;
-                interfaceInformationMap.TryGetValue(item.Name, out adapter);
+                interfaceInformationMap.TryGetValue(item.Name, out NetworkInterface adapter);
                 if (adapter == null || (lanDynamicData = GetDynamicData(adapter, netAdapterObj, currentPowerStatus)) == null)
                 {
                     // Log this LAN error, and then skip this LAN
