@@ -180,7 +180,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
     private List<ManagementObject> QueryLANModule(string className)
     {
         using var wmiHelper = new WmiHelper(null, null, ".");
-        wmiHelper.ConnectAndQueryObjects("root\\StandardCimv2", $"{className} WHERE InterfaceName Like 'ethernet_%%' AND Virtual = 'False'", false);
+        wmiHelper.ConnectAndQueryObjects("root\\StandardCimv2", $"{className} WHERE InterfaceName Like 'ethernet_%' AND Virtual = 'False'", false);
         List<ManagementObject> lanModules = wmiHelper.Collection?.OfType<ManagementObject>().ToList();
         if (lanModules == null)
         {
