@@ -32,20 +32,20 @@ public class LANRetriever : DebugExProperty, ILANRetriever
     public List<LANDataItem> GetLANData(PowerStatus currentPowerStatus, bool getDynamicData)
     {
         //Get Ethernet(LAN) namespace class device list
-        List<ManagementObject> netAdapterObjList = QueryLANModule("MSFT_NetAdapter");
+        List<ManagementObject> enetDevObjList = QueryLANModule("MSFT_NetAdapter");
 
         NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
         if (networkInterfaces == null || networkInterfaces.Length == 0
-            || netAdapterObjList == null || netAdapterObjList.Count == 0)
+            || enetDevObjList == null || enetDevObjList.Count == 0)
         {
             return null;
         }
         var interfaceInformationMap = new Dictionary<string, NetworkInterface>();
         networkInterfaces.ForEach((intf) => { interfaceInformationMap.Add(intf.Description, intf); });
         
-        var outputLANData = new List<LANDataItem>(netAdapterObjList.Count);
+        var outputLANData = new List<LANDataItem>(enetDevObjList.Count);
             
-        foreach (ManagementObject netAdapterObj in netAdapterObjList)
+        foreach (ManagementObject pnpEntityObj in enetDevObjList)
         {
             string componentId = "N/A";
             string pnpDeviceId;
@@ -53,13 +53,13 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             try
             {
                 //Query current lan Component ID data
-                componentId = netAdapterObj.GetValueOrDefault<string>("ComponentID");
+                componentId = pnpEntityObj.GetValueOrDefault<string>("ComponentID");
                 if (string.IsNullOrEmpty(componentId))
                 {
                     throw new DtpException("invalid ComponentID");
                 }
 
-                pnpDeviceId = netAdapterObj.GetValueOrDefault<string>("PnPDeviceID");
+                pnpDeviceId = pnpEntityObj.GetValueOrDefault<string>("PnPDeviceID");
             }
             catch (Exception e)
             {
@@ -72,7 +72,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             //if not cached yet
             if (!_staticDataCache.TryGetValue(pnpDeviceId, out LANStaticData item))
             {
-                item = GetStaticData(componentId, netAdapterObj);
+                item = GetStaticData(componentId, pnpEntityObj);
                 
                 //If item is null, skip to next iteration
                 if (item == null)
@@ -90,7 +90,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             if (getDynamicData)
             {
                 interfaceInformationMap.TryGetValue(item.Name, out NetworkInterface adapter);
-                if (adapter == null || (lanDynamicData = GetDynamicData(adapter, netAdapterObj, currentPowerStatus)) == null)
+                if (adapter == null || (lanDynamicData = GetDynamicData(adapter, pnpEntityObj, currentPowerStatus)) == null)
                 {
                     // Log this LAN error, and then skip this LAN
                     _log.Error(LANPlugin.ErrorMessage)
@@ -113,12 +113,12 @@ public class LANRetriever : DebugExProperty, ILANRetriever
         return outputLANData;
     }
 
-    private LANStaticData GetStaticData(string componentId, ManagementObject netAdapterObj)
+    private LANStaticData GetStaticData(string componentId, ManagementObject pnpEntityObj)
     {
         try
         {
-            var name = netAdapterObj.GetValueOrDefault<string>("InterfaceDescription");
-            var macAddress = netAdapterObj.GetValueOrDefault<string>("PermanentAddress");
+            var name = pnpEntityObj.GetValueOrDefault<string>("InterfaceDescription");
+            var macAddress = pnpEntityObj.GetValueOrDefault<string>("PermanentAddress");
             var capability = new List<string> { "Ethernet", "Network Card" };
             
             if (componentId.ToLower().Contains("pci"))
@@ -145,7 +145,7 @@ public class LANRetriever : DebugExProperty, ILANRetriever
         }
     }
 
-    private LANDynamicData GetDynamicData(NetworkInterface intf, ManagementObject netAdapterObj, PowerStatus currentPowerStatus)
+    private LANDynamicData GetDynamicData(NetworkInterface intf, ManagementObject pnpEntityObj, PowerStatus currentPowerStatus)
     {
         try
         {
@@ -153,11 +153,11 @@ public class LANRetriever : DebugExProperty, ILANRetriever
             long linkSpeedMbps = 0;
             bool status = false;
             //Get current LAN data
-            if (netAdapterObj.GetValueOrDefault<int>("MediaConnectState",0) == (int)ConnectStatus.Connected)
+            if (pnpEntityObj.GetValueOrDefault<int>("MediaConnectState",0) == (int)ConnectStatus.Connected)
             {
                 dataTotalBytes = GetTotalDataBytes(intf);
                 status = true;
-                linkSpeedMbps = netAdapterObj.GetValueOrDefault<long>("Speed", 0) / 1000000;
+                linkSpeedMbps = pnpEntityObj.GetValueOrDefault<long>("Speed", 0) / 1000000;
             }
                 
             return new LANDynamicData()
